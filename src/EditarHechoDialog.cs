@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Gtk;
 using Pango;
-using ETI;
 using Presentador;
 using InterfazEscritorio.Dibujo;
 

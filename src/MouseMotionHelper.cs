@@ -1,4 +1,3 @@
-using ETI;
 namespace InterfazEscritorio
 {
     /// <summary>

@@ -160,6 +160,11 @@ namespace InterfazEscritorio.Dibujo
 			contexto.Restore ();
 		}
 
+		public override bool PuntoEnArea (Cairo.Point punto)
+		{
+			return PuntoEnArea (punto.X, punto.Y);
+		}
+
 		/// <summary>
 		/// Hit test on 20x20 squares around the origin, each destination and the centre point.
 		/// </summary>
