@@ -1,0 +1,11 @@
+namespace Presentador
+{
+	/// <summary>
+	/// Diálogo que edita una jerarquía: criterio y cardinalidades.
+	/// </summary>
+	public interface IVistaJerarquiaEditor : IVistaEditor
+	{
+		void SetCardinalidadOrigen (ValorMultiplicidad valor);
+		void SerCardinalidadDestino (int indice_destino, ValorMultiplicidad valor);
+	}
+}
