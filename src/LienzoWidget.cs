@@ -545,6 +545,9 @@ namespace InterfazEscritorio
 		args.Criterios.Add("Criterio");
 		args.SetCardinalidadOrigen (ValorMultiplicidad.Muchos);
 		args.AgregarCardinalidadDestino (ValorMultiplicidad.Uno);
+		// The drawing shows the cardinality that the model keeps, as it does when reloaded.
+		jer_dibujo.CardinalidadOrigen = args.CardinalidadOrigen;
+		jer_dibujo.OrganizarDibujo();
 		
 		args.PosicionOrigen=jer_dibujo.Direccion;
 		// The destination side is always the opposite of the origin side, as the presenter reports
@@ -595,6 +598,9 @@ namespace InterfazEscritorio
 		args.Criterios.Add("Criterio");
 		args.SetCardinalidadOrigen (ValorMultiplicidad.SoloUno);
 		args.AgregarCardinalidadDestino (ValorMultiplicidad.SoloUno);
+		jer_dibujo.CardinalidadOrigen = args.CardinalidadOrigen;
+		jer_dibujo.CardinalidadDestino = args.CardinalidadesDestinos[0];
+		jer_dibujo.OrganizarDibujo();
 		
 		args.PosicionOrigen=jer_dibujo.Direccion;
 		args.PosicionesDestinos.Add(lnzPresentador.GetDireccionContraria(jer_dibujo.Direccion));
