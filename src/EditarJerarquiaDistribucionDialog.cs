@@ -271,7 +271,7 @@ namespace InterfazEscritorio
 	
 		/// <summary>
 		/// Selects the row for a multiplicity by path: MuchosAMuchos goes to row 3, UnoAUno to row
-		/// 1, CeroAUno to row 0 and UnoAMuchos to row 2. Any other value leaves the current
+		/// 0, CeroAUno to row 1 and UnoAMuchos to row 2. Any other value leaves the current
 		/// selection unchanged.
 		/// </summary>
 		private void llenarComboBox (ComboBox combo, ValorMultiplicidad valor)
@@ -285,11 +285,11 @@ namespace InterfazEscritorio
 				combo.SetActiveIter (iter);
 				break;
 			case ValorMultiplicidad.UnoAUno:
-				combo.Model.GetIterFromString (out iter, "1");
+				combo.Model.GetIterFromString (out iter, "0");
 				combo.SetActiveIter (iter);
 				break;
 			case ValorMultiplicidad.CeroAUno:
-				combo.Model.GetIterFromString (out iter, "0");
+				combo.Model.GetIterFromString (out iter, "1");
 				combo.SetActiveIter (iter);
 				break;
 			case ValorMultiplicidad.UnoAMuchos:

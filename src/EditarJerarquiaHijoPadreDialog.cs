@@ -273,11 +273,11 @@ namespace InterfazEscritorio
 					combo.SetActiveIter (iterator);
 					break;
 				case ValorMultiplicidad.Uno:
-					combo.Model.GetIterFromString(out iterator, "1");
+					combo.Model.GetIterFromString(out iterator, "0");
 					combo.SetActiveIter (iterator);
 					break;
 				case ValorMultiplicidad.CeroAUno:
-					combo.Model.GetIterFromString(out iterator, "0");
+					combo.Model.GetIterFromString(out iterator, "1");
 					combo.SetActiveIter (iterator);
 					break;
 				case ValorMultiplicidad.UnoAMuchos:
