@@ -198,8 +198,9 @@ namespace InterfazEscritorio
 		   	dgaLienzo.QueueDrawArea(0,0,dgaLienzo.WidthRequest, dgaLienzo.HeightRequest);
    			 	
 	        // The capture covers the allocated area of the drawing area. QueueDrawArea only
-	        // schedules a redraw and does not wait for it, so the captured pixels are whatever the
-	        // window holds at that moment.
+	        // schedules a redraw, so the redraw is run here before the pixels are read; otherwise
+	        // they are whatever the window holds, such as the background left by the save dialog.
+	        dgaLienzo.GdkWindow.ProcessUpdates(true);
 	        Gdk.Image image = dgaLienzo.GdkWindow.GetImage(0,0,dgaLienzo.Allocation.Width, dgaLienzo.Allocation.Height);
 	        
 			Pixbuf nuevaImagen = new Pixbuf (Colorspace.Rgb, false, 8, image.Width, image.Height);
