@@ -16,7 +16,6 @@ namespace InterfazEscritorio.Tests
 	public class ArchivoTest : Gui
 	{
 		MainWindow ventana = new MainWindow ();
-		LienzoWidget lienzo;
 		string carpeta = Path.Combine (Path.GetTempPath (), Guid.NewGuid ().ToString ());
 
 		public ArchivoTest ()
@@ -52,14 +51,6 @@ namespace InterfazEscritorio.Tests
 				return false;
 			});
 			return respondidos;
-		}
-
-		Guid Poner (ConstructoGrafico tipo, int x, int y)
-		{
-			AgregarConstructoEventArgs args = new AgregarConstructoEventArgs (x, y);
-			args.Id = Guid.NewGuid ();
-			lienzo.AgregarConstructo (tipo, args);
-			return args.Id;
 		}
 
 		/// <summary>

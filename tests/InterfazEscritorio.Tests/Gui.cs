@@ -18,9 +18,22 @@ namespace InterfazEscritorio.Tests
 			Directory.SetCurrentDirectory (AppDomain.CurrentDomain.BaseDirectory);
 		}
 
+		protected LienzoWidget lienzo;
+
 		protected Gui ()
 		{
 			Modelo.Actual = new Modelo ();
+		}
+
+		/// <summary>
+		/// A palette button and then a click on the canvas, as MainWindow handles them.
+		/// </summary>
+		protected Guid Poner (ConstructoGrafico tipo, int x, int y)
+		{
+			AgregarConstructoEventArgs args = new AgregarConstructoEventArgs (x, y);
+			args.Id = Guid.NewGuid ();
+			lienzo.AgregarConstructo (tipo, args);
+			return args.Id;
 		}
 
 		public static IEnumerable<Widget> Descendientes (Widget raiz)

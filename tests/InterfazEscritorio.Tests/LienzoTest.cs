@@ -14,22 +14,21 @@ namespace InterfazEscritorio.Tests
 	/// </summary>
 	public class LienzoTest : Gui
 	{
-		protected LienzoWidget lienzo = new LienzoWidget ();
-		protected VisualizadorWidget arbol = new VisualizadorWidget ();
+		VisualizadorWidget arbol = new VisualizadorWidget ();
 
-		/// <summary>
-		/// A palette button and then a click on the canvas, as MainWindow handles them.
-		/// </summary>
-		protected Guid Poner (ConstructoGrafico tipo, int x, int y)
+		public LienzoTest ()
 		{
-			AgregarConstructoEventArgs args = new AgregarConstructoEventArgs (x, y);
-			args.Id = Guid.NewGuid ();
-			lienzo.AgregarConstructo (tipo, args);
-			arbol.RefrescarVisualizador ();
-			return args.Id;
+			lienzo = new LienzoWidget ();
 		}
 
-		protected List<string> Filas (string raiz)
+		new Guid Poner (ConstructoGrafico tipo, int x, int y)
+		{
+			Guid id = base.Poner (tipo, x, y);
+			arbol.RefrescarVisualizador ();
+			return id;
+		}
+
+		List<string> Filas (string raiz)
 		{
 			TreeStore datos = (TreeStore)Descendientes (arbol).OfType<TreeView> ().Single ().Model;
 			List<string> filas = new List<string> ();
