@@ -414,6 +414,7 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 		{
 			actualModo = InterfazModo.Standby;
 			_seleccion_id = Guid.Empty;
+			lienzowidget1.SeleccionarConstructoPorId( _seleccion_id );
 			ActualizarEstadoInterfaz( statusbar2 );
 		}
 		else if ( args.Event.Key == Gdk.Key.Delete ) // SUPRIMIR
