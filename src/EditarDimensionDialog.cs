@@ -32,6 +32,7 @@ namespace InterfazEscritorio
 		private Gtk.HBox hbox3;
 		private Gtk.ScrolledWindow GtkScrolledWindow1;
 		private Gtk.TreeView treeAtributos;
+		private Gtk.VBox vbox2;
 		private Gtk.Button btnEliminarAtributo;
 		private Gtk.Label GtkLabel1;
 		private Gtk.Button buttonCancel;
@@ -170,6 +171,7 @@ namespace InterfazEscritorio
 			this.GtkScrolledWindow1 = new Gtk.ScrolledWindow ();
 			this.GtkScrolledWindow1.Name = "GtkScrolledWindow1";
 			this.GtkScrolledWindow1.ShadowType = Gtk.ShadowType.In;
+			this.GtkScrolledWindow1.HeightRequest = 150;
 			this.treeAtributos = new Gtk.TreeView ();
 			this.treeAtributos.CanFocus = true;
 			this.treeAtributos.Name = "treeAtributos";
@@ -180,7 +182,10 @@ namespace InterfazEscritorio
 			this.btnEliminarAtributo.Name = "btnEliminarAtributo";
 			this.btnEliminarAtributo.UseUnderline = true;
 			this.btnEliminarAtributo.Label = Mono.Unix.Catalog.GetString ("Eliminar");
-			this.hbox3.PackStart (this.btnEliminarAtributo, false, false, 0);
+			this.vbox2 = new Gtk.VBox ();
+			this.vbox2.Name = "vbox2";
+			this.vbox2.PackStart (this.btnEliminarAtributo, false, false, 0);
+			this.hbox3.PackStart (this.vbox2, false, false, 0);
 			this.vbox1.PackStart (this.hbox3, true, true, 0);
 			this.GtkAlignment2.Add (this.vbox1);
 			this.frame2.Add (this.GtkAlignment2);
