@@ -15,11 +15,12 @@ namespace InterfazEscritorio.Tests
 	/// </summary>
 	public class ArchivoTest : Gui
 	{
-		MainWindow ventana = new MainWindow ();
+		MainWindow ventana;
 		string carpeta = Path.Combine (Path.GetTempPath (), Guid.NewGuid ().ToString ());
 
 		public ArchivoTest ()
 		{
+			ventana = new MainWindow ();
 			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
 			Directory.CreateDirectory (carpeta);
 		}
@@ -32,12 +33,13 @@ namespace InterfazEscritorio.Tests
 		}
 
 		/// <summary>
-		/// Answers the next file chooser with this file and returns how many were answered.
+		/// Chooses the menu option and answers its file chooser, if one opens, with this file;
+		/// returns how many choosers were answered.
 		/// </summary>
-		int [] Responder (string archivo)
+		int MenuConArchivo (string opcion, string archivo)
 		{
-			int [] respondidos = { 0 };
-			GLib.Timeout.Add (50, () => {
+			int respondidos = 0;
+			uint espera = GLib.Timeout.Add (50, () => {
 				FileChooserDialog dialogo = Gtk.Window.ListToplevels ().OfType<FileChooserDialog> ().FirstOrDefault (d => d.Visible);
 				if (dialogo == null)
 					return true;
@@ -47,9 +49,12 @@ namespace InterfazEscritorio.Tests
 				} else
 					dialogo.SetFilename (archivo);
 				GLib.Timeout.Add (300, () => { dialogo.Respond (ResponseType.Accept); return false; });
-				respondidos [0]++;
+				respondidos++;
 				return false;
 			});
+			Menu (opcion);
+			if (respondidos == 0)
+				GLib.Source.Remove (espera);
 			return respondidos;
 		}
 
@@ -104,18 +109,13 @@ namespace InterfazEscritorio.Tests
 		{
 			string archivo = Path.Combine (carpeta, "ventas.mxml");
 			Poner (ConstructoGrafico.Hecho, 40, 50);
-			int [] respondidos = Responder (archivo);
-			Menu ("Guardar");
-
-			Assert.Equal (1, respondidos [0]);
+			Assert.Equal (1, MenuConArchivo ("Guardar", archivo));
 			Assert.Equal (new VisualizadorPresentador (null).OnObtenerModeloEnXml (), File.ReadAllText (archivo));
 			Assert.True (new FileInfo (archivo + ".png").Length > 0);
 			Assert.StartsWith (archivo + " - ", ventana.Title);
 
 			Poner (ConstructoGrafico.Dimension, 300, 50);
-			respondidos = Responder (archivo);
-			Menu ("Guardar");
-			Assert.Equal (0, respondidos [0]);
+			Assert.Equal (0, MenuConArchivo ("Guardar", archivo));
 			Assert.Contains ("<Dimension>", File.ReadAllText (archivo));
 		}
 
@@ -133,12 +133,10 @@ namespace InterfazEscritorio.Tests
 			ventana = new MainWindow ();
 			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
 
-			Responder (otro);
-			Menu ("Abrir...");
+			MenuConArchivo ("Abrir...", otro);
 			Assert.Empty (Modelo.Actual.Hechos);
 
-			Responder (archivo);
-			Menu ("Abrir...");
+			MenuConArchivo ("Abrir...", archivo);
 			Assert.Equal (xml, new VisualizadorPresentador (null).OnObtenerModeloEnXml ());
 			Assert.StartsWith (archivo + " - ", ventana.Title);
 			Hecho hecho = Modelo.Actual.Hechos [0];

@@ -14,11 +14,12 @@ namespace InterfazEscritorio.Tests
 	/// </summary>
 	public class LienzoTest : Gui
 	{
-		VisualizadorWidget arbol = new VisualizadorWidget ();
+		VisualizadorWidget arbol;
 
 		public LienzoTest ()
 		{
 			lienzo = new LienzoWidget ();
+			arbol = new VisualizadorWidget ();
 		}
 
 		new Guid Poner (ConstructoGrafico tipo, int x, int y)
