@@ -419,12 +419,29 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 		}
 		else if ( args.Event.Key == Gdk.Key.Delete ) // SUPRIMIR
 		{
-			// Delete removes the selected item from both the canvas and the tree. The selection is
-			// then cleared even when it was already empty.
+			// Delete removes the selected item, and the links that end on it, from both the canvas
+			// and the tree. The selection is then cleared even when it was already empty.
+			BorrarEnlacesPorId(_seleccion_id);
 			lienzowidget1.BorrarConstructoPorId(_seleccion_id);
 			vw.BorrarFilaPorId(_seleccion_id);
 			actualModo = InterfazModo.Standby;
 			_seleccion_id = Guid.Empty;			
+		}
+	}
+	
+	/// <summary>
+	/// Removes from the canvas, which tells the presenter, and from the tree every association
+	/// and hierarchy that ends on the item. The second destination of an exclusivity may be
+	/// another link, so the links that end on each removed link go first.
+	/// </summary>
+	protected void BorrarEnlacesPorId(Guid id)
+	{
+		foreach( ConstructoDibujo enlace in lienzowidget1.GetAsociacionesInvolucradasPorId(id)
+				.Concat(lienzowidget1.GetJerarquiasInvolucradasPorId(id)) )
+		{
+			BorrarEnlacesPorId(enlace.Id);
+			lienzowidget1.BorrarConstructoPorId(enlace.Id);
+			vw.BorrarFilaPorId(enlace.Id);
 		}
 	}
 	

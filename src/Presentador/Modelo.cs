@@ -50,19 +50,15 @@ namespace Presentador
 		}
 
 		/// <summary>
-		/// Quita el constructo y, con él, los enlaces que empiezan o terminan en él, para que el
-		/// modelo no guarde enlaces sin extremo.
+		/// Quita el constructo con ese Id. Los enlaces que terminan en él se borran aparte, uno a
+		/// uno, como los borra la tecla Suprimir.
 		/// </summary>
 		public void Borrar (Guid id)
 		{
 			Hechos.RemoveAll (c => c.Id == id);
 			Dimensiones.RemoveAll (c => c.Id == id);
 			Etiquetas.RemoveAll (c => c.Id == id);
-			foreach (Asociacion enlace in Asociaciones.FindAll (a => a.Id == id || a.OrigenId == id || a.DestinosIds.Contains (id))) {
-				Asociaciones.Remove (enlace);
-				if (enlace.Id != id)
-					Borrar (enlace.Id);
-			}
+			Asociaciones.RemoveAll (a => a.Id == id);
 		}
 	}
 }

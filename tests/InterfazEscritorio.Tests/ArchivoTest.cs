@@ -68,7 +68,7 @@ namespace InterfazEscritorio.Tests
 			Guid dim1 = Poner (ConstructoGrafico.Dimension, 40, 300);
 			Guid dim2 = Poner (ConstructoGrafico.Dimension, 400, 300);
 			Guid etiqueta = Poner (ConstructoGrafico.Etiqueta, 400, 50);
-			Guid borrada = Poner (ConstructoGrafico.Dimension, 600, 600);
+			Guid borrada = Poner (ConstructoGrafico.Dimension, 500, 450);
 			IPresentadorEditor editor = new EditorPresentador (null);
 			editor.OnAgregarMedidaAHecho (hecho, "Importe", Aditividad.SemiAditivo);
 			editor.OnAgregarAtributoADimension (dim1, "Mes");
@@ -83,7 +83,7 @@ namespace InterfazEscritorio.Tests
 			editor.OnAsignarCriterio (distribucion, 0, "Tiempo");
 			lienzo.GetDibujoPorId (hecho).DesplazarHacia (60, 70);
 			new LienzoPresentador (lienzo).DesplazarConstructoHacia (hecho, 60, 70);
-			lienzo.BorrarConstructoPorId (borrada);
+			ClicYTecla (630, 478, Gdk.Key.Delete);
 		}
 
 		[Fact]

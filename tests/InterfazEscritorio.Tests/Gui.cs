@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
 using Gtk;
 using Presentador;
 
@@ -34,6 +36,30 @@ namespace InterfazEscritorio.Tests
 			args.Id = Guid.NewGuid ();
 			lienzo.AgregarConstructo (tipo, args);
 			return args.Id;
+		}
+
+		[DllImport ("libgdk-x11-2.0.so.0")]
+		static extern bool gdk_test_simulate_button (IntPtr ventana, int x, int y, uint boton, Gdk.ModifierType modificadores, Gdk.EventType tipo);
+
+		[DllImport ("libgdk-x11-2.0.so.0")]
+		static extern bool gdk_test_simulate_key (IntPtr ventana, int x, int y, uint tecla, Gdk.ModifierType modificadores, Gdk.EventType tipo);
+
+		/// <summary>
+		/// A left click on the canvas of a shown MainWindow and then the key, sent through the X
+		/// server to the canvas, so that MainWindow's own handlers take them as a user's.
+		/// </summary>
+		protected void ClicYTecla (int x, int y, Gdk.Key tecla)
+		{
+			Gdk.Window area = Descendientes (lienzo).OfType<DrawingArea> ().Single ().GdkWindow;
+			while (Gtk.Application.EventsPending ())
+				Gtk.Application.RunIteration ();
+			if (!gdk_test_simulate_button (area.Handle, x, y, 1, 0, Gdk.EventType.ButtonPress)
+				|| !gdk_test_simulate_button (area.Handle, x, y, 1, 0, Gdk.EventType.ButtonRelease)
+				|| !gdk_test_simulate_key (area.Handle, x, y, (uint)tecla, 0, Gdk.EventType.KeyPress)
+				|| !gdk_test_simulate_key (area.Handle, x, y, (uint)tecla, 0, Gdk.EventType.KeyRelease))
+				throw new InvalidOperationException ("the canvas is not shown");
+			while (Gtk.Application.EventsPending ())
+				Gtk.Application.RunIteration ();
 		}
 
 		public static IEnumerable<Widget> Descendientes (Widget raiz)

@@ -156,24 +156,36 @@ namespace InterfazEscritorio.Tests
 			Assert.True (linea.MouseEnAreaActiva (100 + dibujo.Ancho, 200 + dibujo.Alto / 2));
 		}
 
+		/// <summary>
+		/// A click on the dimension and the Delete key, in the main window. The exclusivity's
+		/// second destination is the distribution hierarchy, as a click on its line makes it.
+		/// </summary>
 		[Fact]
 		public void BorrarQuitaElConstructoYLosEnlacesQueTerminanEnEl ()
 		{
+			MainWindow ventana = new MainWindow ();
+			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
+			arbol = Descendientes (ventana).OfType<VisualizadorWidget> ().Single ();
 			Guid hecho = Poner (ConstructoGrafico.Hecho, 40, 50);
 			Guid dimension = Poner (ConstructoGrafico.Dimension, 400, 60);
 			Guid etiqueta = Poner (ConstructoGrafico.Etiqueta, 40, 300);
 			lienzo.AsociarConstructos (etiqueta, hecho);
 			lienzo.JerarquizarConstructosHijoPadre (hecho, dimension);
 			lienzo.JerarquizarConstructosDistribucion (etiqueta, dimension);
-			Guid asociacion = Modelo.Actual.Asociaciones [0].Id;
+			lienzo.JerarquizarConstructosIniciarExcusividad (hecho, etiqueta, Modelo.Actual.Asociaciones [2].Id);
+			arbol.RefrescarVisualizador ();
+			List<Guid> enlaces = Modelo.Actual.Asociaciones.Select (a => a.Id).ToList ();
 
-			lienzo.BorrarConstructoPorId (dimension);
-			arbol.BorrarFilaPorId (dimension);
+			ClicYTecla (530, 68, Gdk.Key.Delete);
 
 			Assert.Null (lienzo.GetDibujoPorId (dimension));
 			Assert.Null (Modelo.Actual.Buscar (dimension));
 			Assert.Empty (Filas ("Dimensiones"));
-			Assert.Equal (new[] { asociacion }, Modelo.Actual.Asociaciones.Select (a => a.Id));
+			Assert.Equal (new[] { enlaces [0] }, Modelo.Actual.Asociaciones.Select (a => a.Id));
+			Assert.Equal (new[] { "Nueva Asociación" }, Filas ("Asociaciones"));
+			Assert.All (enlaces.Skip (1), id => Assert.Null (lienzo.GetDibujoPorId (id)));
+			Assert.NotNull (lienzo.GetDibujoPorId (hecho));
+			ventana.Destroy ();
 		}
 
 		[Fact]
