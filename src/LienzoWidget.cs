@@ -24,9 +24,9 @@ namespace InterfazEscritorio
 		int _alto;
 		protected static bool _debug_msg = false;
 		/// <summary>
-		/// Index into _dibujos of the selected drawing, or -1 when none is selected. It is static
-		/// and is only reset by SeleccionarConstructoPorId, so it must be refreshed whenever
-		/// _dibujos is cleared or reordered or it may point at the wrong entry or past the end.
+		/// Index into _dibujos of the selected drawing, or -1 when none is selected. It is static;
+		/// SeleccionarConstructoPorId sets it, and it is refreshed whenever _dibujos is cleared or
+		/// loses a drawing, so it never points at the wrong entry or past the end.
 		/// </summary>
 		static int _dibujo_seleccionado = -1;
 		
@@ -170,6 +170,7 @@ namespace InterfazEscritorio
 		
 		public void ActualizarDesdeModelo() {
 			_dibujos.Clear();
+			_dibujo_seleccionado = -1;
 			// Restarting at zero while the list is cleared keeps priorities matching the reload
 			// order; the presenter then calls the Recuperar methods, which add drawings back in
 			// that order.
@@ -392,8 +393,6 @@ namespace InterfazEscritorio
 		foreach (ConstructoDibujo dibujo in _dibujos) {
 				if (dibujo.Id.Equals(identificador)) {
 					tipo_cons = dibujo.Tipo;
-				} else {
-					dibujo.Seleccionado = false;
 				}
 			}
 		return tipo_cons;
@@ -764,6 +763,8 @@ namespace InterfazEscritorio
 		//Si existe el dibujo lo eliminamos de la lista
 		if(dibujo_borrar!=null) {
 			_dibujos.Remove(dibujo_borrar);
+			// The selected drawing may now sit one place earlier, or be the one removed.
+			_dibujo_seleccionado = _dibujos.FindIndex(d => d.Seleccionado);
 		}
 		
 		//Y por último, eliminamos asimismo el constructo en el presentador
