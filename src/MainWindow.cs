@@ -426,6 +426,7 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 			vw.BorrarFilaPorId(_seleccion_id);
 			actualModo = InterfazModo.Standby;
 			_seleccion_id = Guid.Empty;			
+			ActualizarEstadoInterfaz( statusbar2 );
 		}
 	}
 	
@@ -595,7 +596,9 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 				else if( args.Event.Button == 3 && _seleccion_id != Guid.Empty )
 				{
 					ConstructoDibujo constructo;
-					switch(conEscogido)
+					// The dialog follows the selected item; conEscogido may since name a palette
+					// choice.
+					switch(lienzowidget1.GetTipoConstructoPorId(_seleccion_id))
 					{
 						case ConstructoGrafico.Hecho:
 							constructo = lienzowidget1.GetDibujoPorId(_seleccion_id);
@@ -687,9 +690,9 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 				id = lienzowidget1.BuscarConstructoPorCoordenadas((int)args.Event.X , (int)args.Event.Y);
 				if( id == Guid.Empty )
 				{
-					// A miss on the first destination switches to association origin selection,
-					// not hierarchy origin selection.
-					actualModo = InterfazModo.SeleccionandoOrigen;
+					// A miss on the first destination returns to hierarchy origin selection, so
+					// the user can start the hierarchy again.
+					actualModo = InterfazModo.SeleccionandoJerarquiaOrigen;
 				} 
 				else 
 				{
@@ -866,12 +869,13 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 			filter2.AddPattern("*.xml");
 			guardarDialog.AddFilter(filter2);
 			
-			if(guardarDialog.Run() == (int)ResponseType.Accept)
+			int respuesta = guardarDialog.Run();
+			if(respuesta == (int)ResponseType.Accept)
 			{
 				wr = File.CreateText(guardarDialog.Filename);
 		
 				// The XML is generated only after the file has been created. Cancelling the dialog
-				// leaves both the file and the title unchanged.
+				// leaves the file, its picture and the title unchanged.
 				_doc = vslPresentador.OnObtenerModeloEnXml();
 				wr.Write(_doc);
 				wr.Flush();
@@ -883,6 +887,8 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 			}
 			
 			guardarDialog.Destroy();
+			if(respuesta != (int)ResponseType.Accept)
+				return;
 		}
 		else {
 			// Overwrites the current file without asking.
