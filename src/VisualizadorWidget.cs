@@ -78,6 +78,14 @@ namespace InterfazEscritorio
             vista_arbol.EnableGridLines = TreeViewGridLines.None;
             vista_arbol.HeadersVisible = false;
             vista_arbol.Columns[0].SetCellDataFunc(celda_txt, new TreeCellDataFunc(RenderInfoColumn));
+			// An edited row keeps the new text in column 1. The handler is attached once here, not
+			// on every render.
+			celda_txt.Edited += delegate (object o, EditedArgs args)
+								{
+									TreeIter tree;
+									vista_arbol.Model.GetIter(out tree, new TreePath(args.Path));
+									vista_arbol.Model.SetValue(tree,1,args.NewText);
+								};
 		}
 
 		//Agrega la estructura base del árbol.
@@ -89,8 +97,7 @@ namespace InterfazEscritorio
 			datos_arbol = new TreeStore (typeof(Gdk.Pixbuf), typeof (string), typeof (string));	
 			vista_arbol.Model = datos_arbol;
 			
-			// The four roots must be appended in this order, because the Procesar methods address
-			// their children by path "0:", "1:", "2:" and "3:".
+			// The four roots; the Procesar methods find each child under its root by its id.
 			nodoHechos = datos_arbol.AppendValues(new Pixbuf("recursos/hecho.png"), "Hechos", "nivel 1");
 			nodoDimensiones = datos_arbol.AppendValues(new Pixbuf("recursos/dimension.png"), "Dimensiones", "nivel 1");
 			nodoAsociaciones = datos_arbol.AppendValues(new Pixbuf("recursos/asociacion.png"), "Asociaciones", "nivel 1");
@@ -193,14 +200,6 @@ namespace InterfazEscritorio
             {
 			cr.Font = "normal";
 			cr.Editable = true;
-			// This handler is attached every time an editable cell is rendered, so one edit may
-			// run it several times; each run writes the same text into column 1.
-			cr.Edited += delegate (object o, EditedArgs args)
-								{
-									TreeIter tree;
-									model.GetIter(out tree, new TreePath(args.Path));
-									model.SetValue(tree,1,args.NewText);
-								};
             }
                 
         }
@@ -335,8 +334,8 @@ namespace InterfazEscritorio
 		{
 			ObtenerModeloEnXml();
 			
-			// The per-type counters are reset before each walk, so the n-th element of a type in
-			// the XML maps to child n-1 of its root. Example: the third Hecho updates path "0:2".
+			// The per-type counters are reset before each walk, so each counts the elements of its
+			// type in the XML.
 			indexAsociaciones=-1;
 			indexDimensiones=-1;
 			indexEtiquetas=-1;
@@ -409,26 +408,25 @@ namespace InterfazEscritorio
 				{
 					if (node.Name == "Id")
 					{
-						// If Id or Nombre has no text child, the cast yields null and reading
-						// Value throws. If either element is absent, the literal "null" is kept.
-						id = (node.FirstChild as XmlText).Value;
+						// An empty Id or Nombre element gives an empty text. If either element is
+						// absent, the literal "null" is kept.
+						id = node.InnerText;
 					}
 					if (node.Name == "Nombre")
 					{
-						nombre = (node.FirstChild as XmlText).Value;
+						nombre = node.InnerText;
 					}
 				}
 			}
 			//Ahora actualizo el nodo.
 			TreeIter tree;
 			
-			// An existing row is found by id, but the update below goes to the position given by
-			// the counter. The two only agree while the tree keeps the same order as the XML.
+			// An existing row is found by id and updated in place, whatever its position.
 			if (!(HijoPresentePorMetadata(this.nodoHechos, id)))	//Si no tiene el nodo
 			{
 				datos_arbol.AppendValues(nodoHechos, new Pixbuf("recursos/hecho.png"), nombre, "editable, id="+id);	//Añado un hecho
 			} else {
-			datos_arbol.GetIterFromString(out tree, "0:"+indexHechos);	//Si lo tiene lo actualizo (ROOT nodo "Hechos", en su indice específico
+			BuscarNodoPorColumna(nodoHechos, 2, id, out tree);	//Si lo tiene lo actualizo (ROOT nodo "Hechos", en la fila con su id)
 			datos_arbol.SetValues(tree, new Pixbuf("recursos/hecho.png"), nombre, "editable, id="+id);
 				}
 		}
@@ -445,11 +443,11 @@ namespace InterfazEscritorio
 				{
 					if (node.Name == "Id")
 					{
-						id = (node.FirstChild as XmlText).Value;
+						id = node.InnerText;
 					}
 					if (node.Name == "Nombre")
 					{
-						nombre = (node.FirstChild as XmlText).Value;
+						nombre = node.InnerText;
 					}
 				}
 			}
@@ -460,7 +458,7 @@ namespace InterfazEscritorio
 			{
 				datos_arbol.AppendValues(nodoDimensiones, new Pixbuf("recursos/dimension.png"), nombre, "editable, id="+id);	//Añado una dimension
 			} else {
-			datos_arbol.GetIterFromString(out tree, "1:"+indexDimensiones);	//Si lo tiene lo actualizo (ROOT nodo "Dimensiones", en su indice específico
+			BuscarNodoPorColumna(nodoDimensiones, 2, id, out tree);	//Si lo tiene lo actualizo (ROOT nodo "Dimensiones", en la fila con su id)
 			datos_arbol.SetValues(tree, new Pixbuf("recursos/dimension.png"), nombre, "editable, id="+id);
 				}
 		}
@@ -477,11 +475,11 @@ namespace InterfazEscritorio
 				{
 					if (node.Name == "Id")
 					{
-						id = (node.FirstChild as XmlText).Value;
+						id = node.InnerText;
 					}
 					if (node.Name == "Nombre")
 					{
-						nombre = (node.FirstChild as XmlText).Value;
+						nombre = node.InnerText;
 					}
 				}
 			}
@@ -491,7 +489,7 @@ namespace InterfazEscritorio
 			{
 				datos_arbol.AppendValues(nodoAsociaciones, new Pixbuf("recursos/asociacion.png"), nombre, "editable, id="+id);	//Añado una asociacion
 			} else {
-			datos_arbol.GetIterFromString(out tree, "2:"+indexAsociaciones);	//Si lo tiene lo actualizo (ROOT nodo "Asociaciones", en su indice específico
+			BuscarNodoPorColumna(nodoAsociaciones, 2, id, out tree);	//Si lo tiene lo actualizo (ROOT nodo "Asociaciones", en la fila con su id)
 			datos_arbol.SetValues(tree, new Pixbuf("recursos/asociacion.png"), nombre, "editable, id="+id);
 				}
 		}
@@ -501,7 +499,7 @@ namespace InterfazEscritorio
 		string id = "null";	//Inicio mal los valores para que me den errores los casos en que no se entran a los "set"
 			string nombre = "null";
 			// Hierarchy associations share the Asociaciones counter and root, so both kinds are
-			// numbered together in document order under "2:".
+			// counted together in document order.
 			indexAsociaciones ++;
 			//Recorro el nodo en busca de atributos en específico
 			foreach (XmlNode node in etiqueta.ChildNodes)
@@ -510,11 +508,11 @@ namespace InterfazEscritorio
 				{
 					if (node.Name == "Id")
 					{
-						id = (node.FirstChild as XmlText).Value;
+						id = node.InnerText;
 					}
 					if (node.Name == "Nombre")
 					{
-						nombre = (node.FirstChild as XmlText).Value;
+						nombre = node.InnerText;
 					}
 				}
 			}
@@ -524,7 +522,7 @@ namespace InterfazEscritorio
 			{
 				datos_arbol.AppendValues(nodoAsociaciones, new Pixbuf("recursos/jerarquia.png"), nombre, "editable, id="+id);	//Añado una asociacion
 			} else {
-			datos_arbol.GetIterFromString(out tree, "2:"+indexAsociaciones);	//Si lo tiene lo actualizo (ROOT nodo "Asociaciones", en su indice específico
+			BuscarNodoPorColumna(nodoAsociaciones, 2, id, out tree);	//Si lo tiene lo actualizo (ROOT nodo "Asociaciones", en la fila con su id)
 			datos_arbol.SetValues(tree, new Pixbuf("recursos/jerarquia.png"), nombre, "editable, id="+id);
 				}
 		}
@@ -541,11 +539,11 @@ namespace InterfazEscritorio
 				{
 					if (node.Name == "Id")
 					{
-						id = (node.FirstChild as XmlText).Value;
+						id = node.InnerText;
 					}
 					if (node.Name == "Nombre")
 					{
-						nombre = (node.FirstChild as XmlText).Value;
+						nombre = node.InnerText;
 					}
 				}
 			}
@@ -555,7 +553,7 @@ namespace InterfazEscritorio
 			{
 				datos_arbol.AppendValues(nodoEtiquetas, new Pixbuf("recursos/etiqueta.gif"), nombre, "editable, id="+id);	//Añado una etiqueta
 			} else {
-			datos_arbol.GetIterFromString(out tree, "3:"+indexEtiquetas);	//Si lo tiene lo actualizo (ROOT nodo "Etiquetas", en su indice específico
+			BuscarNodoPorColumna(nodoEtiquetas, 2, id, out tree);	//Si lo tiene lo actualizo (ROOT nodo "Etiquetas", en la fila con su id)
 			datos_arbol.SetValues(tree, new Pixbuf("recursos/etiqueta.gif"), nombre, "editable, id="+id);
 				}
 		}
