@@ -73,9 +73,8 @@ namespace InterfazEscritorio
 			this._opciones.AppendValues ("No aditivo","NoAditivo");
 			this.cboxTipoMedida.Model = this._opciones;
 			TreeIter curIter;
-			// Path "0:1" names a child row that this flat list does not have, so the lookup is
-			// expected to fail and leave no valid iter. Only path "0" names the first row,
-			// "Aditivo".
+			// A list store reads only the first index of a path, so "0:1" gives the first row,
+			// "Aditivo", and the combo starts on it.
 			this.cboxTipoMedida.Model.GetIterFromString(out curIter,"0:1");
 			this.cboxTipoMedida.SetActiveIter (curIter);
 			this.treeMedidas.AppendColumn ("Medida", new CellRendererText (), "text", 0);

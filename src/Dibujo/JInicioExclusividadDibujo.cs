@@ -488,7 +488,6 @@ namespace InterfazEscritorio.Dibujo
 		/// </summary>
 		public override void Dibujar (Cairo.Context contexto)
 		{
-			TextoCriterio.DibujarDesdeBuffer (contexto);
 			Linea1.DibujarDesdeBuffer (contexto);
 			Linea2.DibujarDesdeBuffer (contexto);
 			Inicio1.DibujarDesdeBuffer (contexto);

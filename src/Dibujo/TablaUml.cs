@@ -133,9 +133,8 @@ namespace InterfazEscritorio.Dibujo
 		//Borra todos los atributos
 		public void LimpiarAtributos()
 		{
-			// No recalculation is flagged here, so the size stays stale until some other change
-			// sets the flag.
 			_atributos.Clear();
+			_actualizacionPendiente = true;
 		}
 
 		/// <summary>
