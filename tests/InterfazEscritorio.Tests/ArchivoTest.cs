@@ -132,11 +132,16 @@ namespace InterfazEscritorio.Tests
 			ventana.Destroy ();
 			ventana = new MainWindow ();
 			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
+			Poner (ConstructoGrafico.Etiqueta, 40, 50);
+			Clic (45, 55);
 
 			MenuConArchivo ("Abrir...", otro);
 			Assert.Empty (Modelo.Actual.Hechos);
 
 			MenuConArchivo ("Abrir...", archivo);
+			// The selection went with the old drawings: a drag that picks no origin moves nothing.
+			Paleta ("Asociación");
+			Arrastrar (250, 200, 300, 250);
 			Assert.Equal (xml, new VisualizadorPresentador (null).OnObtenerModeloEnXml ());
 			Assert.StartsWith (archivo + " - ", ventana.Title);
 			Hecho hecho = Modelo.Actual.Hechos [0];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Gtk;
 using InterfazEscritorio.Dibujo;
 using Presentador;
@@ -77,6 +78,35 @@ namespace InterfazEscritorio.Tests
 			Escribir (dialogo, "entNombre", "Otro");
 			Pulsar (dialogo, "buttonCancel");
 			Assert.Equal ("Ventas", hecho.Nombre);
+		}
+
+		/// <summary>
+		/// A right click in the main window opens the dialog of the selected construct, even
+		/// after the palette has placed another kind.
+		/// </summary>
+		[Fact]
+		public void ElClicDerechoAbreElDialogoDelConstructoSeleccionado ()
+		{
+			MainWindow ventana = new MainWindow ();
+			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
+			Poner (ConstructoGrafico.Dimension, 40, 50);
+			Clic (45, 55);
+			Paleta ("Hecho");
+			Clic (300, 200);
+
+			Dialog abierto = null;
+			GLib.Timeout.Add (50, () => {
+				abierto = Gtk.Window.ListToplevels ().OfType<Dialog> ().FirstOrDefault (d => d.Visible);
+				if (abierto == null)
+					return true;
+				Pulsar (abierto, "buttonCancel");
+				return false;
+			});
+			Clic (300, 350, 3);
+
+			Assert.IsType<EditarDimensionDialog> (abierto);
+			Assert.Single (Modelo.Actual.Hechos);
+			ventana.Destroy ();
 		}
 
 		[Fact]

@@ -59,6 +59,14 @@ namespace InterfazEscritorio.Tests
 			Assert.Equal (new[] { "Nueva Dimensión" }, Filas ("Dimensiones"));
 			Assert.Equal (new[] { "Nueva Etiqueta" }, Filas ("Etiquetas"));
 			Assert.Equal (300, Modelo.Actual.Buscar (etiqueta).Y);
+
+			// A model read from a file, as Abrir reads it: its first fact is not in the tree yet,
+			// and it has an empty name.
+			IPresentadorVisualizador presentador = new VisualizadorPresentador (null);
+			presentador.OnObtenerModeloDesdeXml (presentador.OnObtenerModeloEnXml ().Replace ("<Hechos>",
+				"<Hechos><Hecho><Id>" + Guid.NewGuid () + "</Id><Nombre /><X>0</X><Y>0</Y></Hecho>"));
+			arbol.RefrescarVisualizador ();
+			Assert.Equal (new[] { "Nuevo Hecho", "" }, Filas ("Hechos"));
 		}
 
 		[Fact]
@@ -107,6 +115,30 @@ namespace InterfazEscritorio.Tests
 			Assert.IsType<JDistribucionDibujo> (lienzo.GetDibujoPorId (jerarquias [1].Id));
 			Assert.IsType<JInicioExclusividadDibujo> (lienzo.GetDibujoPorId (jerarquias [2].Id));
 			Assert.Equal (ValorMultiplicidad.Muchos, ((JHijoPadreDibujo)lienzo.GetDibujoPorId (jerarquias [0].Id)).CardinalidadOrigen);
+		}
+
+		/// <summary>
+		/// The palette button and clicks in the main window; a click on empty canvas in place of
+		/// the parent starts the hierarchy again.
+		/// </summary>
+		[Fact]
+		public void LaJerarquiaSeHaceConClicsYUnClicEnVacioLaEmpiezaDeNuevo ()
+		{
+			MainWindow ventana = new MainWindow ();
+			lienzo = Descendientes (ventana).OfType<LienzoWidget> ().Single ();
+			Guid hecho = Poner (ConstructoGrafico.Hecho, 40, 50);
+			Guid dimension = Poner (ConstructoGrafico.Dimension, 300, 60);
+
+			Paleta ("Jerarquía Hijo-Padre");
+			Clic (45, 55);
+			Clic (200, 300);
+			Clic (45, 55);
+			Clic (305, 65);
+
+			Jerarquia jerarquia = Assert.IsType<Jerarquia> (Modelo.Actual.Asociaciones.Single ());
+			Assert.Equal (AccionJerarquia.HIJO_PADRE, jerarquia.Tipo);
+			Assert.Equal (new[] { hecho, dimension }, new[] { jerarquia.OrigenId, jerarquia.DestinosIds.Single () });
+			ventana.Destroy ();
 		}
 
 		[Fact]
@@ -185,6 +217,12 @@ namespace InterfazEscritorio.Tests
 			Assert.Equal (new[] { "Nueva Asociación" }, Filas ("Asociaciones"));
 			Assert.All (enlaces.Skip (1), id => Assert.Null (lienzo.GetDibujoPorId (id)));
 			Assert.NotNull (lienzo.GetDibujoPorId (hecho));
+
+			// A drag that picks the origin of a new association moves nothing.
+			Paleta ("Asociación");
+			Arrastrar (45, 55, 100, 150);
+			ConstructoDibujo nota = lienzo.GetDibujoPorId (etiqueta);
+			Assert.Equal (new[] { 40, 300 }, new[] { nota.X, nota.Y });
 			ventana.Destroy ();
 		}
 
