@@ -47,8 +47,8 @@ namespace InterfazEscritorio
 		protected virtual void Build ()
 		{
 			global::Stetic.Gui.Initialize (this);
-			// Widget InterfazEscritorio.EditarJerarquiaHijoPadreDialog
-			this.Name = "InterfazEscritorio.EditarJerarquiaHijoPadreDialog";
+			// Widget InterfazEscritorio.EditarJerarquiaDistribucionDialog
+			this.Name = "InterfazEscritorio.EditarJerarquiaDistribucionDialog";
 			this.Title = global::Mono.Unix.Catalog.GetString ("Edición");
 			this.WindowPosition = global::Gtk.WindowPosition.CenterOnParent;
 			this.Resizable = false;
@@ -77,23 +77,23 @@ namespace InterfazEscritorio
 			this.label2.Name = "label2";
 			this.label2.LabelProp = global::Mono.Unix.Catalog.GetString ("Criterio");
 			this.hbox1.Add (this.label2);
-			global::Gtk.Box.BoxChild w1 = ((global::Gtk.Box.BoxChild)(this.hbox1 [this.label2]));
-			w1.Position = 0;
-			w1.Expand = false;
-			w1.Fill = false;
+			global::Gtk.Box.BoxChild hijo_label2 = ((global::Gtk.Box.BoxChild)(this.hbox1 [this.label2]));
+			hijo_label2.Position = 0;
+			hijo_label2.Expand = false;
+			hijo_label2.Fill = false;
 			
 			this.entCriterio = new global::Gtk.Entry ();
 			this.entCriterio.CanFocus = true;
 			this.entCriterio.Name = "entCriterio";
 			this.entCriterio.IsEditable = true;
 			this.hbox1.Add (this.entCriterio);
-			global::Gtk.Box.BoxChild w2 = ((global::Gtk.Box.BoxChild)(this.hbox1 [this.entCriterio]));
-			w2.Position = 1;
+			global::Gtk.Box.BoxChild hijo_criterio = ((global::Gtk.Box.BoxChild)(this.hbox1 [this.entCriterio]));
+			hijo_criterio.Position = 1;
 			this.vbox2.Add (this.hbox1);
-			global::Gtk.Box.BoxChild w3 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox1]));
-			w3.Position = 0;
-			w3.Expand = false;
-			w3.Fill = false;
+			global::Gtk.Box.BoxChild hijo_hbox1 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox1]));
+			hijo_hbox1.Position = 0;
+			hijo_hbox1.Expand = false;
+			hijo_hbox1.Fill = false;
 
 			this.hbox2 = new global::Gtk.HBox ();
 			this.hbox2.Name = "hbox2";
@@ -103,24 +103,24 @@ namespace InterfazEscritorio
 			this.label3.Name = "label3";
 			this.label3.LabelProp = global::Mono.Unix.Catalog.GetString ("Cardinalidad Origen (Hijo)");
 			this.hbox2.Add (this.label3);
-			global::Gtk.Box.BoxChild w4 = ((global::Gtk.Box.BoxChild)(this.hbox2 [this.label3]));
-			w4.Position = 0;
-			w4.Expand = false;
-			w4.Fill = false;
+			global::Gtk.Box.BoxChild hijo_label3 = ((global::Gtk.Box.BoxChild)(this.hbox2 [this.label3]));
+			hijo_label3.Position = 0;
+			hijo_label3.Expand = false;
+			hijo_label3.Fill = false;
 
 			this.cboxCardOrigen = Gtk.ComboBox.NewText ();
 			this.cboxCardOrigen.Name = "cboxCardOrigen";
 			this.hbox2.Add (this.cboxCardOrigen);
-			global::Gtk.Box.BoxChild w7 = ((global::Gtk.Box.BoxChild)(this.hbox2 [this.cboxCardOrigen]));
-			w7.Position = 1;
-			w7.Expand = false;
-			w7.Fill = false;
+			global::Gtk.Box.BoxChild hijo_origen = ((global::Gtk.Box.BoxChild)(this.hbox2 [this.cboxCardOrigen]));
+			hijo_origen.Position = 1;
+			hijo_origen.Expand = false;
+			hijo_origen.Fill = false;
 
 			this.vbox2.Add (this.hbox2);
-			global::Gtk.Box.BoxChild w9 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox2]));
-			w9.Position = 1;
-			w9.Expand = false;
-			w9.Fill = false;
+			global::Gtk.Box.BoxChild hijo_hbox2 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox2]));
+			hijo_hbox2.Position = 1;
+			hijo_hbox2.Expand = false;
+			hijo_hbox2.Fill = false;
 
 			this.hbox3 = new global::Gtk.HBox ();
 			this.hbox3.Name = "hbox3";
@@ -130,24 +130,24 @@ namespace InterfazEscritorio
 			this.label4.Name = "label4";
 			this.label4.LabelProp = global::Mono.Unix.Catalog.GetString ("Cardinalidad Destino (Padre)");
 			this.hbox3.Add (this.label4);
-			global::Gtk.Box.BoxChild w10 = ((global::Gtk.Box.BoxChild)(this.hbox3 [this.label4]));
-			w10.Position = 0;
-			w10.Expand = false;
-			w10.Fill = false;
+			global::Gtk.Box.BoxChild hijo_label4 = ((global::Gtk.Box.BoxChild)(this.hbox3 [this.label4]));
+			hijo_label4.Position = 0;
+			hijo_label4.Expand = false;
+			hijo_label4.Fill = false;
 
 			this.cboxCardDestino = Gtk.ComboBox.NewText ();
 			this.cboxCardDestino.Name = "cboxCardDestino";
 			this.hbox3.Add (this.cboxCardDestino);
-			global::Gtk.Box.BoxChild w13 = ((global::Gtk.Box.BoxChild)(this.hbox3 [this.cboxCardDestino]));
-			w13.Position = 1;
-			w13.Expand = false;
-			w13.Fill = false;
+			global::Gtk.Box.BoxChild hijo_destino = ((global::Gtk.Box.BoxChild)(this.hbox3 [this.cboxCardDestino]));
+			hijo_destino.Position = 1;
+			hijo_destino.Expand = false;
+			hijo_destino.Fill = false;
 
 			this.vbox2.Add (this.hbox3);
-			global::Gtk.Box.BoxChild w15 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox3]));
-			w15.Position = 2;
-			w15.Expand = false;
-			w15.Fill = false;
+			global::Gtk.Box.BoxChild hijo_hbox3 = ((global::Gtk.Box.BoxChild)(this.vbox2 [this.hbox3]));
+			hijo_hbox3.Position = 2;
+			hijo_hbox3.Expand = false;
+			hijo_hbox3.Fill = false;
 
 			this.GtkAlignment2.Add (this.vbox2);
 			this.frame1.Add (this.GtkAlignment2);
@@ -157,17 +157,17 @@ namespace InterfazEscritorio
 			this.GtkLabel2.UseMarkup = true;
 			this.frame1.LabelWidget = this.GtkLabel2;
 			dialog1_VBox.Add (this.frame1);
-			global::Gtk.Box.BoxChild w18 = ((global::Gtk.Box.BoxChild)(dialog1_VBox [this.frame1]));
-			w18.Position = 0;
-			w18.Expand = false;
-			w18.Fill = false;
+			global::Gtk.Box.BoxChild hijo_frame = ((global::Gtk.Box.BoxChild)(dialog1_VBox [this.frame1]));
+			hijo_frame.Position = 0;
+			hijo_frame.Expand = false;
+			hijo_frame.Fill = false;
 
-			// Internal child InterfazEscritorio.EditarJerarquiaHijoPadreDialog.ActionArea
-			global::Gtk.HButtonBox w21 = this.ActionArea;
-			w21.Name = "dialog1_ActionArea";
-			w21.Spacing = 10;
-			w21.BorderWidth = ((uint)(5));
-			w21.LayoutStyle = global::Gtk.ButtonBoxStyle.End;
+			// Internal child InterfazEscritorio.EditarJerarquiaDistribucionDialog.ActionArea
+			global::Gtk.HButtonBox action_area = this.ActionArea;
+			action_area.Name = "dialog1_ActionArea";
+			action_area.Spacing = 10;
+			action_area.BorderWidth = ((uint)(5));
+			action_area.LayoutStyle = global::Gtk.ButtonBoxStyle.End;
 			// Container child dialog1_ActionArea.Gtk.ButtonBox+ButtonBoxChild
 			this.buttonCancel = new global::Gtk.Button ();
 			this.buttonCancel.CanDefault = true;
@@ -176,10 +176,10 @@ namespace InterfazEscritorio
 			this.buttonCancel.UseStock = true;
 			this.buttonCancel.UseUnderline = true;
 			this.buttonCancel.Label = "gtk-cancel";
-			this.AddActionWidget (this.buttonCancel, -6);
-			global::Gtk.ButtonBox.ButtonBoxChild w22 = ((global::Gtk.ButtonBox.ButtonBoxChild)(w21 [this.buttonCancel]));
-			w22.Expand = false;
-			w22.Fill = false;
+			this.AddActionWidget (this.buttonCancel, Gtk.ResponseType.Cancel);
+			global::Gtk.ButtonBox.ButtonBoxChild hijo_cancel = ((global::Gtk.ButtonBox.ButtonBoxChild)(action_area [this.buttonCancel]));
+			hijo_cancel.Expand = false;
+			hijo_cancel.Fill = false;
 
 			// Container child dialog1_ActionArea.Gtk.ButtonBox+ButtonBoxChild
 			this.buttonOk = new global::Gtk.Button ();
@@ -189,11 +189,11 @@ namespace InterfazEscritorio
 			this.buttonOk.UseStock = true;
 			this.buttonOk.UseUnderline = true;
 			this.buttonOk.Label = "gtk-ok";
-			this.AddActionWidget (this.buttonOk, -5);
-			global::Gtk.ButtonBox.ButtonBoxChild w23 = ((global::Gtk.ButtonBox.ButtonBoxChild)(w21 [this.buttonOk]));
-			w23.Position = 1;
-			w23.Expand = false;
-			w23.Fill = false;
+			this.AddActionWidget (this.buttonOk, Gtk.ResponseType.Ok);
+			global::Gtk.ButtonBox.ButtonBoxChild hijo_ok = ((global::Gtk.ButtonBox.ButtonBoxChild)(action_area [this.buttonOk]));
+			hijo_ok.Position = 1;
+			hijo_ok.Expand = false;
+			hijo_ok.Fill = false;
 			if ((this.Child != null)) {
 				this.Child.ShowAll ();
 			}
