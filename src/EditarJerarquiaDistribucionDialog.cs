@@ -354,7 +354,7 @@ namespace InterfazEscritorio
 			//opcional
 		}
 
-		public void SerCardinalidadDestino (int indice_destino, ValorMultiplicidad valor)
+		public void SetCardinalidadDestino (int indice_destino, ValorMultiplicidad valor)
 		{
 			//opcional
 		}

@@ -327,7 +327,7 @@ namespace InterfazEscritorio
 			// No es necesario en este edicion de asociacion..
 			}
 
-		public void SerCardinalidadDestino(int indice_destino, ValorMultiplicidad valor) {
+		public void SetCardinalidadDestino(int indice_destino, ValorMultiplicidad valor) {
 			// Vista de implementacion de atributos.
 			// No es necesario en este edicion de asociacion..
 			}

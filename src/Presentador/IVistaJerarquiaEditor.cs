@@ -6,6 +6,6 @@ namespace Presentador
 	public interface IVistaJerarquiaEditor : IVistaEditor
 	{
 		void SetCardinalidadOrigen (ValorMultiplicidad valor);
-		void SerCardinalidadDestino (int indice_destino, ValorMultiplicidad valor);
+		void SetCardinalidadDestino (int indice_destino, ValorMultiplicidad valor);
 	}
 }
