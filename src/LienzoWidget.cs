@@ -616,7 +616,7 @@ namespace InterfazEscritorio
 		RefrescarAreaVisible();
 	}
 
-	public void JerarquizarConstructosIniciarExcusividad(Guid id_origen, Guid id_destino1, Guid id_destino2) {
+	public void JerarquizarConstructosIniciarExclusividad(Guid id_origen, Guid id_destino1, Guid id_destino2) {
 		//Construimos los objetos necesarios
 		JInicioExclusividadDibujo jer_dibujo = new JInicioExclusividadDibujo ();
 		AgregarJerarquiaEventArgs args = new AgregarJerarquiaEventArgs ();

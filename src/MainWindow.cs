@@ -762,7 +762,7 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 					
 					// The origin and both destinations are passed together to start the
 					// exclusivity relation.
-					lienzowidget1.JerarquizarConstructosIniciarExcusividad(_origen, _destino, _destino2);
+					lienzowidget1.JerarquizarConstructosIniciarExclusividad(_origen, _destino, _destino2);
 					// refrescar en el arbol
 					vw.RefrescarVisualizador();		
 					actualModo = InterfazModo.Standby;

@@ -76,7 +76,7 @@ namespace InterfazEscritorio.Tests
 			lienzo.AgregarDestino (Modelo.Actual.Asociaciones [0].Id, dim2);
 			lienzo.JerarquizarConstructosHijoPadre (hecho, dim1);
 			lienzo.JerarquizarConstructosDistribucion (dim1, dim2);
-			lienzo.JerarquizarConstructosIniciarExcusividad (hecho, dim1, dim2);
+			lienzo.JerarquizarConstructosIniciarExclusividad (hecho, dim1, dim2);
 			lienzo.JerarquizarConstructosHijoPadre (dim2, borrada);
 			Guid distribucion = Modelo.Actual.Asociaciones [2].Id;
 			editor.OnAsignarCardinalidadDestino (distribucion, 0, ValorMultiplicidad.CeroAUno);

@@ -100,7 +100,7 @@ namespace InterfazEscritorio.Tests
 			Guid dim2 = Poner (ConstructoGrafico.Dimension, 400, 300);
 			lienzo.JerarquizarConstructosHijoPadre (hecho, dim1);
 			lienzo.JerarquizarConstructosDistribucion (dim1, dim2);
-			lienzo.JerarquizarConstructosIniciarExcusividad (hecho, dim1, dim2);
+			lienzo.JerarquizarConstructosIniciarExclusividad (hecho, dim1, dim2);
 			arbol.RefrescarVisualizador ();
 
 			List<Jerarquia> jerarquias = Modelo.Actual.Asociaciones.Cast<Jerarquia> ().ToList ();
@@ -204,7 +204,7 @@ namespace InterfazEscritorio.Tests
 			lienzo.AsociarConstructos (etiqueta, hecho);
 			lienzo.JerarquizarConstructosHijoPadre (hecho, dimension);
 			lienzo.JerarquizarConstructosDistribucion (etiqueta, dimension);
-			lienzo.JerarquizarConstructosIniciarExcusividad (hecho, etiqueta, Modelo.Actual.Asociaciones [2].Id);
+			lienzo.JerarquizarConstructosIniciarExclusividad (hecho, etiqueta, Modelo.Actual.Asociaciones [2].Id);
 			arbol.RefrescarVisualizador ();
 			List<Guid> enlaces = Modelo.Actual.Asociaciones.Select (a => a.Id).ToList ();
 
