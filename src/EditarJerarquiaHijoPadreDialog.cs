@@ -304,9 +304,9 @@ namespace InterfazEscritorio
 			this._editor_presentador.OnAsignarCardinalidadOrigen(this._dibujo.Id, card_origen);
 
 			// The parent is not editable in this dialog, so destination index 0 is always passed.
-			int id_destino = 0;
+			int indice_destino = 0;
 
-			this._editor_presentador.OnAsignarCriterio(this._dibujo.Id, id_destino, entCriterio.Text);
+			this._editor_presentador.OnAsignarCriterio(this._dibujo.Id, indice_destino, entCriterio.Text);
 			this._editor_presentador.OnAplicarNombreAAsociacion (this._dibujo.Id, entCriterio.Text);
 
 			// After the model is updated through the presenter, the drawing is updated too so the

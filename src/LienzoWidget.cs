@@ -324,7 +324,7 @@ namespace InterfazEscritorio
 	public Guid BuscarConstructoPorCoordenadas(int x, int y) {
 			
 			List<Guid> coincidencias = new List<Guid>();
-			List<int>indices_dibujos = new List<int>();
+			List<int>prioridades_dibujos = new List<int>();
 			
 			int cursor_x = x;
 			int cursor_y = y;
@@ -334,19 +334,19 @@ namespace InterfazEscritorio
 			foreach (ConstructoDibujo dibujo in _dibujos) {
 				if(dibujo.MouseEnAreaActiva(cursor_x, cursor_y)){
 					coincidencias.Add(dibujo.Id);
-					indices_dibujos.Add(dibujo.Prioridad);
+					prioridades_dibujos.Add(dibujo.Prioridad);
 				}
 			}
 			
 			if(coincidencias.Count==0) return Guid.Empty;
 			else {
 				//Ahora buscamos aquel constructo con prioridad de dibujado máximo
-				int val_max = indices_dibujos[0];
+				int val_max = prioridades_dibujos[0];
 				int indice = 0;
 				for(int i=0;i<coincidencias.Count;i++)
 				{
-					if(indices_dibujos[i] > val_max){
-						val_max=indices_dibujos[i];
+					if(prioridades_dibujos[i] > val_max){
+						val_max=prioridades_dibujos[i];
 						indice=i;
 					}
 				}

@@ -105,7 +105,7 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 		this.Icon = new Gdk.Pixbuf("recursos/medida.gif");
 		
 		// manejador de eventos en el lienzo del modelo multidimensional
-		this.lienzowidget1.ButtonPressEvent += new ButtonPressEventHandler(OnGtkScrolledWindow2ButtonPressEvent);
+		this.lienzowidget1.ButtonPressEvent += new ButtonPressEventHandler(OnLienzoWidget1ButtonPressEvent);
 		
 		// manejador de evento en el lienzo del modelo multidimensional
 		this.KeyPressEvent += new KeyPressEventHandler(OnLienzoWidget1KeyPressEvent);
@@ -470,7 +470,7 @@ public class MainWindow : Gtk.Window, Presentador.IVistaVisualizador
 	/// Dispatches a canvas click according to the current mode. Every path ends by refreshing the
 	/// status bar, so the cursor and message always follow the new mode.
 	/// </summary>
-	protected virtual void OnGtkScrolledWindow2ButtonPressEvent(object o, Gtk.ButtonPressEventArgs args)
+	protected virtual void OnLienzoWidget1ButtonPressEvent(object o, Gtk.ButtonPressEventArgs args)
 	{
 		Guid id;
 	

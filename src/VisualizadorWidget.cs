@@ -494,7 +494,7 @@ namespace InterfazEscritorio
 				}
 		}
 		
-		private void ProcesarAsociacionJerarquia(XmlElement etiqueta)
+		private void ProcesarAsociacionJerarquia(XmlElement jerarquia)
 		{
 		string id = "null";	//Inicio mal los valores para que me den errores los casos en que no se entran a los "set"
 			string nombre = "null";
@@ -502,7 +502,7 @@ namespace InterfazEscritorio
 			// counted together in document order.
 			indexAsociaciones ++;
 			//Recorro el nodo en busca de atributos en específico
-			foreach (XmlNode node in etiqueta.ChildNodes)
+			foreach (XmlNode node in jerarquia.ChildNodes)
 			{
 				if (node is XmlElement)
 				{

@@ -161,13 +161,11 @@ namespace InterfazEscritorio.Dibujo
 			if (!TextoCriterio.GetTexto().Equals(""))
 			{
 				TextoCriterio.ActualizarBuffer();
-				// The names are swapped: altoTexto1 holds the width and is used as such to centre
-				// the label.
-				int altoTexto1 = TextoCriterio.Ancho;
-				int anchoTexto1 = TextoCriterio.Alto;
+				int anchoTexto1 = TextoCriterio.Ancho;
+				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
-				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - altoTexto1) / 2, _origenDibujo.Y + _origenDibujo.Alto);
+				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - anchoTexto1) / 2, _origenDibujo.Y + _origenDibujo.Alto);
 				// Pushes the circle below the label; with empty text it sits right under the
 				// origin.
 				corrimiento += TextoCriterio.Alto;
@@ -257,11 +255,11 @@ namespace InterfazEscritorio.Dibujo
 					TextoCriterio.RotarSentidoAntiHorario();
 
 				TextoCriterio.ActualizarBuffer();
-				int altoTexto1 = TextoCriterio.Ancho;
-				int anchoTexto1 = TextoCriterio.Alto;
+				int anchoTexto1 = TextoCriterio.Ancho;
+				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
-				TextoCriterio.MoverHacia (_origenDibujo.X + _origenDibujo.Ancho + 2, _origenDibujo.Y + (_origenDibujo.Alto - anchoTexto1) / 2);
+				TextoCriterio.MoverHacia (_origenDibujo.X + _origenDibujo.Ancho + 2, _origenDibujo.Y + (_origenDibujo.Alto - altoTexto1) / 2);
 				// The gap of 2 is counted so the circle clears the label.
 				corrimiento += TextoCriterio.Ancho + 2;
 			}
@@ -349,11 +347,11 @@ namespace InterfazEscritorio.Dibujo
 					TextoCriterio.RotarSentidoHorario();
 
 				TextoCriterio.ActualizarBuffer();
-				int altoTexto1 = TextoCriterio.Ancho;
-				int anchoTexto1 = TextoCriterio.Alto;
+				int anchoTexto1 = TextoCriterio.Ancho;
+				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
-				TextoCriterio.MoverHacia (_origenDibujo.X - TextoCriterio.Ancho , _origenDibujo.Y + (_origenDibujo.Alto - anchoTexto1) / 2);
+				TextoCriterio.MoverHacia (_origenDibujo.X - TextoCriterio.Ancho , _origenDibujo.Y + (_origenDibujo.Alto - altoTexto1) / 2);
 				// No gap is added on this side, unlike the rightward layout.
 				corrimiento += TextoCriterio.Ancho;
 			}
@@ -418,11 +416,11 @@ namespace InterfazEscritorio.Dibujo
 			if (!TextoCriterio.GetTexto().Equals(""))
 			{
 				TextoCriterio.ActualizarBuffer();
-				int altoTexto1 = TextoCriterio.Ancho;
-				int anchoTexto1 = TextoCriterio.Alto;
+				int anchoTexto1 = TextoCriterio.Ancho;
+				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
-				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - altoTexto1) / 2, _origenDibujo.Y - TextoCriterio.Alto);
+				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - anchoTexto1) / 2, _origenDibujo.Y - TextoCriterio.Alto);
 				corrimiento += TextoCriterio.Alto;
 			}
 
