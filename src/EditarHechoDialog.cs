@@ -198,13 +198,13 @@ namespace InterfazEscritorio
 			this.Resizable = false;
 			Gtk.VBox cajaDialogo = this.VBox;
 			cajaDialogo.Name = "dialog1_VBox";
-			cajaDialogo.BorderWidth = ((uint)(2));
+			cajaDialogo.BorderWidth = 2;
 			this.frame2 = new Gtk.Frame ();
 			this.frame2.Name = "frame2";
 			this.frame2.ShadowType = Gtk.ShadowType.None;
 			this.GtkAlignment2 = new Gtk.Alignment (0F, 0F, 1F, 1F);
 			this.GtkAlignment2.Name = "GtkAlignment2";
-			this.GtkAlignment2.LeftPadding = ((uint)(12));
+			this.GtkAlignment2.LeftPadding = 12;
 			this.vpaned1 = new Gtk.VPaned ();
 			this.vpaned1.CanFocus = true;
 			this.vpaned1.Name = "vpaned1";
@@ -324,7 +324,7 @@ namespace InterfazEscritorio
 			Gtk.HButtonBox areaAcciones = this.ActionArea;
 			areaAcciones.Name = "dialog1_ActionArea";
 			areaAcciones.Spacing = 10;
-			areaAcciones.BorderWidth = ((uint)(5));
+			areaAcciones.BorderWidth = 5;
 			areaAcciones.LayoutStyle = Gtk.ButtonBoxStyle.End;
 			this.buttonCancel = new Gtk.Button ();
 			this.buttonCancel.CanDefault = true;

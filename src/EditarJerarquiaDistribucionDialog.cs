@@ -55,7 +55,7 @@ namespace InterfazEscritorio
 
 			global::Gtk.VBox dialog1_VBox = this.VBox;
 			dialog1_VBox.Name = "dialog1_VBox";
-			dialog1_VBox.BorderWidth = ((uint)(2));
+			dialog1_VBox.BorderWidth = 2;
 
 			this.frame1 = new global::Gtk.Frame ();
 			this.frame1.Name = "frame1";
@@ -166,7 +166,7 @@ namespace InterfazEscritorio
 			global::Gtk.HButtonBox action_area = this.ActionArea;
 			action_area.Name = "dialog1_ActionArea";
 			action_area.Spacing = 10;
-			action_area.BorderWidth = ((uint)(5));
+			action_area.BorderWidth = 5;
 			action_area.LayoutStyle = global::Gtk.ButtonBoxStyle.End;
 			// Container child dialog1_ActionArea.Gtk.ButtonBox+ButtonBoxChild
 			this.buttonCancel = new global::Gtk.Button ();

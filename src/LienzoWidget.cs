@@ -145,8 +145,8 @@ namespace InterfazEscritorio
 			Refrescar (gc);
 
 			/* Liberamos los recursos pedido por el cairo context (de la forma estándar) */
-			((IDisposable)gc.Target).Dispose ();
-			((IDisposable)gc).Dispose ();
+			gc.Target.Dispose ();
+			gc.Dispose ();
 			if(_debug_msg)Console.WriteLine("dgaLienzo.Allocation : Height=" + dgaLienzo.Allocation.Height +" Width=" + dgaLienzo.Allocation.Width);
 
 			}
@@ -219,7 +219,7 @@ namespace InterfazEscritorio
 			int srcl_x = (int)scrollVentana.Hadjustment.Value;
 			int srcl_y = (int)scrollVentana.Vadjustment.Value;
 			// The area to redraw starts at the scroll offset and spans the allocation size.
-			dgaLienzo.QueueDrawArea ((int)srcl_x, (int)srcl_y, dgaLienzo.Allocation.Width , dgaLienzo.Allocation.Height);
+			dgaLienzo.QueueDrawArea (srcl_x, srcl_y, dgaLienzo.Allocation.Width , dgaLienzo.Allocation.Height);
 		}
 		
 		/* Transforma las coordenadas de click de ratón que están establecidas sobre
@@ -263,7 +263,7 @@ namespace InterfazEscritorio
 			
 			case ConstructoGrafico.Hecho:
 					HechoDibujo hecho = new HechoDibujo(args.Id);
-					cons_draw = (ConstructoDibujo)hecho;
+					cons_draw = hecho;
 
 				cons_draw.DesplazarEnXY(x,y);
 				hecho.SetNombre ("Nuevo Hecho");
@@ -273,7 +273,7 @@ namespace InterfazEscritorio
 			case ConstructoGrafico.Dimension:
 				
 				DimensionDibujo dimension = new DimensionDibujo(args.Id);
-				cons_draw = (ConstructoDibujo)dimension;
+				cons_draw = dimension;
 				cons_draw.DesplazarEnXY(x,y);
 				dimension.SetNombre ("Nueva Dimensión");
 				dimension.Prioridad=constructo_contador;
@@ -282,7 +282,7 @@ namespace InterfazEscritorio
 			case ConstructoGrafico.Etiqueta:
 				
 				EtiquetaDibujo etiqueta = new EtiquetaDibujo(args.Id);
-				cons_draw = (ConstructoDibujo)etiqueta;
+				cons_draw = etiqueta;
 				etiqueta.DesplazarEnXY(x,y);
 				etiqueta.SetAnotacion ("Nueva Etiqueta");
 				etiqueta.Prioridad=constructo_contador;
@@ -291,7 +291,7 @@ namespace InterfazEscritorio
 			// Unknown kinds are drawn as a fact.
 			default:
 				HechoDibujo hecho_default = new HechoDibujo(args.Id);
-				cons_draw = (ConstructoDibujo)hecho_default;
+				cons_draw = hecho_default;
 				cons_draw.DesplazarEnXY(x,y);
 				hecho_default.SetNombre ("Nuevo Hecho");
 				hecho_default.Prioridad=constructo_contador;

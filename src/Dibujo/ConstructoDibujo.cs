@@ -82,7 +82,7 @@ namespace InterfazEscritorio.Dibujo {
 				contexto.Save();
 				// The width gets 2 extra pixels but the height does not, so the outline is
 				// slightly wider than the shape.
-				contexto.Rectangle((double)this.X, (double)this.Y, (double)Ancho+2,  (double) this.Alto);
+				contexto.Rectangle(this.X, this.Y, Ancho+2, this.Alto);
 				contexto.Color = new Cairo.Color(0,1,0);
 				contexto.Stroke();
 				contexto.Restore();
