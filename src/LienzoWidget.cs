@@ -326,13 +326,10 @@ namespace InterfazEscritorio
 			List<Guid> coincidencias = new List<Guid>();
 			List<int>prioridades_dibujos = new List<int>();
 			
-			int cursor_x = x;
-			int cursor_y = y;
-			
 			//Primero realizamos una búsqueda sobre aquellos constructos
 			//con valores de coordenadas correspondiente al punto
 			foreach (ConstructoDibujo dibujo in _dibujos) {
-				if(dibujo.MouseEnAreaActiva(cursor_x, cursor_y)){
+				if(dibujo.MouseEnAreaActiva(x, y)){
 					coincidencias.Add(dibujo.Id);
 					prioridades_dibujos.Add(dibujo.Prioridad);
 				}

@@ -229,10 +229,9 @@ namespace InterfazEscritorio
 		}
 
 		public void SeleccionarNodoPorId(Guid id) {
-			string guid = id.ToString();
 			TreeIter nodo;
 
-			if (this.BuscarNodoPorMetadata (guid, out nodo)) {
+			if (this.BuscarNodoPorMetadata (id.ToString(), out nodo)) {
 				// The parents are expanded before selecting, so the selected row is visible.
 				ExpandirANodo(nodo);
 				this.SeleccionarNodo(nodo);
@@ -350,7 +349,6 @@ namespace InterfazEscritorio
 			// the model XML.
 			xmlDoc.XmlResolver = null;
 				xmlDoc.Load(stream);
-			XmlElement root = xmlDoc.DocumentElement;
 			ProcesarXmlArbolRecursivo(xmlDoc.DocumentElement);
 		}
 		

@@ -33,8 +33,7 @@ namespace InterfazEscritorio.Dibujo
 		{
 			// Text is stored HTML-encoded because it is later passed to Pango's SetMarkup; raw "<"
 			// or "&" would otherwise be parsed as markup or rejected.
-			string encodedtexto = HttpUtility.HtmlEncode(texto);
-			_texto = encodedtexto;
+			_texto = HttpUtility.HtmlEncode(texto);
 			_actualizacionPendiente = true;
 		}
 
@@ -43,8 +42,7 @@ namespace InterfazEscritorio.Dibujo
 		{
 			// Decoding reverses the encoding done in SetTexto, so callers always get back the
 			// plain text they set.
-			string decodedtexto = HttpUtility.HtmlDecode(_texto);
-			return decodedtexto;
+			return HttpUtility.HtmlDecode(_texto);
 		}
 
 		//Sets or gets the frame style
@@ -96,10 +94,6 @@ namespace InterfazEscritorio.Dibujo
 					//Dibujar una forma oval
 					//Esto es un poco mas complejo
 					double radius = altura_texto * 0.5;
-					// The radius is truncated to an int before doubling, matching
-					// DeterminarTamaño; for a 17 px text height the radius is 8.5 and the added
-					// width is 16.
-					double here_width = (_encuadretexto.Ancho) + ((int)radius * 2);
 					//Comenzaremos a dibujar
 					contexto.MoveTo(X + (radius) + _encuadretexto.Ancho, (Y + altura_texto));
 					contexto.RelLineTo(-_encuadretexto.Ancho, 0);
@@ -181,10 +175,7 @@ namespace InterfazEscritorio.Dibujo
 		//Determines whether or not there is an intersection in the element
 		public override bool PuntoEnArea(Cairo.Point punto)
 		{
-			int punto_x = punto.X;
-			int punto_y = punto.Y;
-
-			return PuntoEnArea(punto_x, punto_y);
+			return PuntoEnArea(punto.X, punto.Y);
 		}
 
 		public override bool PuntoEnArea(int x, int y)

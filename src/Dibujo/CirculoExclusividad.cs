@@ -46,10 +46,7 @@ namespace InterfazEscritorio.Dibujo
 		
 		public override bool PuntoEnArea( Point punto )
 		{
-			int x = punto.X;
-			int y = punto.Y;
-			
-			return PuntoEnArea( x, y );
+			return PuntoEnArea( punto.X, punto.Y );
 		}
 		
 		public override bool PuntoEnArea( int x, int y )

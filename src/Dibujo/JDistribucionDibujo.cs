@@ -126,7 +126,6 @@ namespace InterfazEscritorio.Dibujo
 			if (!TextoCriterio.GetTexto ().Equals ("")) {
 				TextoCriterio.ActualizarBuffer ();
 				int anchoTcriterio = TextoCriterio.Ancho;
-				int altoTcriterio = TextoCriterio.Alto;							
 				// The label is centred under the origin; for example, with an origin at X 100,
 				// width 80 and a label 40 wide, it is placed at X 120.
 				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - anchoTcriterio) / 2, 
@@ -175,7 +174,6 @@ namespace InterfazEscritorio.Dibujo
 			if (!_configurado)
 					TextoCriterio.RotarSentidoAntiHorario ();
 				TextoCriterio.ActualizarBuffer ();
-				int anchoTcriterio = TextoCriterio.Ancho;
 				int altoTcriterio = TextoCriterio.Alto;							
     			TextoCriterio.MoverHacia (_origenDibujo.X + _origenDibujo.Ancho, 
                                                               _origenDibujo.Y + (_origenDibujo.Alto - altoTcriterio) / 2);

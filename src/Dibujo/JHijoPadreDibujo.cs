@@ -85,7 +85,6 @@ namespace InterfazEscritorio.Dibujo
 				TextoCriterio.ActualizarBuffer();
 
 				int hw = TextoCriterio.Ancho;
-				int hh = TextoCriterio.Alto;
 				TextoCriterio.MoverHacia( _origenDibujo.X + (_origenDibujo.Ancho-hw)/2, _origenDibujo.Y + _origenDibujo.Alto );
 
 				offst += TextoCriterio.Alto;
@@ -124,7 +123,6 @@ namespace InterfazEscritorio.Dibujo
 					TextoCriterio.RotarSentidoAntiHorario();
 				TextoCriterio.ActualizarBuffer();
 				
-				int hw = TextoCriterio.Ancho;
 				int hh = TextoCriterio.Alto;
 				TextoCriterio.MoverHacia( _origenDibujo.X + _origenDibujo.Ancho, _origenDibujo.Y + (_origenDibujo.Alto-hh)/2 );
 

@@ -162,7 +162,6 @@ namespace InterfazEscritorio.Dibujo
 			{
 				TextoCriterio.ActualizarBuffer();
 				int anchoTexto1 = TextoCriterio.Ancho;
-				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
 				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - anchoTexto1) / 2, _origenDibujo.Y + _origenDibujo.Alto);
@@ -228,7 +227,6 @@ namespace InterfazEscritorio.Dibujo
 			_destino2X = Fin2.X + Fin2.Ancho / 2;
 			_destino2Y = Fin2.Y;
 
-			_destino2X = _destino2X;
 			_destino2Y += 3;
 
 			if (!_configurado)
@@ -255,7 +253,6 @@ namespace InterfazEscritorio.Dibujo
 					TextoCriterio.RotarSentidoAntiHorario();
 
 				TextoCriterio.ActualizarBuffer();
-				int anchoTexto1 = TextoCriterio.Ancho;
 				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
@@ -320,7 +317,6 @@ namespace InterfazEscritorio.Dibujo
 			_destino2X = Fin2.X;
 			_destino2Y = Fin2.Y + Fin2.Alto / 2;
 			_destino2X += 3;
-			_destino2Y = _destino2Y;
 
 			if (!_configurado)
 				Linea2.AgregarDestino(_destino2X , _destino2Y);
@@ -347,7 +343,6 @@ namespace InterfazEscritorio.Dibujo
 					TextoCriterio.RotarSentidoHorario();
 
 				TextoCriterio.ActualizarBuffer();
-				int anchoTexto1 = TextoCriterio.Ancho;
 				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
@@ -396,7 +391,6 @@ namespace InterfazEscritorio.Dibujo
 			_destino2X = Fin2.X ;
 			_destino2Y = Fin2.Y + Fin2.Alto / 2;
 			_destino2X += 3;
-			_destino2Y = _destino2Y;
 			if (!_configurado)
 				Linea2.AgregarDestino(_destino2X , _destino2Y);
 			else
@@ -417,7 +411,6 @@ namespace InterfazEscritorio.Dibujo
 			{
 				TextoCriterio.ActualizarBuffer();
 				int anchoTexto1 = TextoCriterio.Ancho;
-				int altoTexto1 = TextoCriterio.Alto;
 
 				// Posicionar el texto
 				TextoCriterio.MoverHacia (_origenDibujo.X + (_origenDibujo.Ancho - anchoTexto1) / 2, _origenDibujo.Y - TextoCriterio.Alto);
@@ -471,7 +464,6 @@ namespace InterfazEscritorio.Dibujo
 			Linea2.SetOrigen(Inicio2.X + Inicio2.Ancho, Inicio2.Y + Inicio2.Alto/2);
 			_destino2X = Fin2.X + Fin2.Ancho /2;
 			_destino2Y = Fin2.Y;
-			_destino2X = _destino2X;
 			_destino2Y += 3;
 			if (!_configurado)
 				Linea2.AgregarDestino(_destino2X , _destino2Y);

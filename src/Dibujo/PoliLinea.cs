@@ -35,8 +35,7 @@ namespace InterfazEscritorio.Dibujo
 
 		public void SetOrigen (int px, int py) 
 		{
-			Point nuevoOrigen = new Point(px, py);
-			_origen = nuevoOrigen;
+			_origen = new Point(px, py);
 			_actualizacionPendiente = true;
 		}
 
@@ -45,8 +44,7 @@ namespace InterfazEscritorio.Dibujo
 
 		public void AgregarDestino (int px, int py)
 		{
-			Point nuevoDestino = new Point(px, py);
-			_destinos.Add (nuevoDestino);
+			_destinos.Add (new Point(px, py));
 			_actualizacionPendiente = true;
 		}
 
@@ -63,10 +61,8 @@ namespace InterfazEscritorio.Dibujo
 		{
 			if (indice < _destinos.Count)
 			{
-				Point pto = new Point (px, py);
-
 				_destinos.RemoveAt (indice);
-				_destinos.Insert (indice, pto);
+				_destinos.Insert (indice, new Point (px, py));
 			}
 		}
 

@@ -104,10 +104,7 @@ namespace InterfazEscritorio.Dibujo
 		//Determines whether or not there is an intersection in the element
 		public override bool PuntoEnArea(Cairo.Point punto)
 		{
-			int punto_x = punto.X;
-			int punto_y = punto.Y;
-
-			return PuntoEnArea(punto_x, punto_y);
+			return PuntoEnArea(punto.X, punto.Y);
 		}
 
 		public override bool PuntoEnArea(int x, int y)

@@ -32,17 +32,13 @@ namespace InterfazEscritorio.Dibujo
 		{
 			// Encoding happens here because the text is later passed to Pango as markup; '<' and
 			// '&' would otherwise be read as tags or entities.
-			String textocodificado = HttpUtility.HtmlEncode( texto ); // Los tags lucen feos en un bonito cuadrado
-						
-			_titulo = textocodificado;			
+			_titulo = HttpUtility.HtmlEncode( texto ); // Los tags lucen feos en un bonito cuadrado
 			_actualizacionPendiente = true;		
 		}
 		
 		public void AgregarAtributo( String texto )
 		{
-			String textocodificado = HttpUtility.HtmlEncode( texto ); // Los tags lucen feos en un bonito cuadrado
-
-			_atributos.Add( textocodificado );			
+			_atributos.Add( HttpUtility.HtmlEncode( texto ) ); // Los tags lucen feos en un bonito cuadrado
 			_actualizacionPendiente = true;
 		}
 		
@@ -179,10 +175,7 @@ namespace InterfazEscritorio.Dibujo
 		{
 			#region Implementación
 
-				int x = punto.X;
-				int y = punto.Y;
-				
-				return PuntoEnArea( x, y );
+				return PuntoEnArea( punto.X, punto.Y );
 
 			#endregion
 		}

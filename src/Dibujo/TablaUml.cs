@@ -48,24 +48,21 @@ namespace InterfazEscritorio.Dibujo
 		//Metodo que añade un atributo
 		public void AgregarAtributo(string texto)
 		{
-			string encodedtexto = HttpUtility.HtmlEncode(texto);
-			_atributos.Add(encodedtexto);
+			_atributos.Add(HttpUtility.HtmlEncode(texto));
 			_actualizacionPendiente = true;
 		}
 
 		//Metodo que añade un metodo
 		public void AgregarMetodo(string texto)
 		{
-			string encodedtexto = HttpUtility.HtmlEncode(texto);
-			_metodos.Add(encodedtexto);
+			_metodos.Add(HttpUtility.HtmlEncode(texto));
 			_actualizacionPendiente = true;
 		}
 
 		//Metodo para ponerle titulo a los cuadros
 		public void SetTitulo(string texto)
 		{
-			string encodedtexto = HttpUtility.HtmlEncode(texto);
-			_titulo = encodedtexto;
+			_titulo = HttpUtility.HtmlEncode(texto);
 			_actualizacionPendiente = true;
 		}
 
@@ -161,12 +158,10 @@ namespace InterfazEscritorio.Dibujo
 			//Cambio del pad
 			playout.FontDescription = Pango.FontDescription.FromString("Monospace 10");
 
-			string texto_dcache;
 			for (int i = 0; (i < _atributos.Count); i++)
 			{
-				texto_dcache = _atributos[i];
 				encuadre_nuevo = new Encuadre();
-				playout.SetMarkup(texto_dcache);
+				playout.SetMarkup(_atributos[i]);
 				playout.GetPixelSize(out width_texto, out height_texto);
 				encuadre_nuevo.Ancho = width_texto;
 				encuadre_nuevo.Alto = height_texto;
@@ -175,9 +170,8 @@ namespace InterfazEscritorio.Dibujo
 
 			for (int i = 0; (i < _metodos.Count); i++)
 			{
-				texto_dcache = _metodos[i];
 				encuadre_nuevo = new Encuadre();
-				playout.SetMarkup(texto_dcache);
+				playout.SetMarkup(_metodos[i]);
 				playout.GetPixelSize(out width_texto, out height_texto);
 				encuadre_nuevo.Ancho = width_texto;
 				encuadre_nuevo.Alto = height_texto;
@@ -358,10 +352,7 @@ namespace InterfazEscritorio.Dibujo
 		//Determines whether or not there is an intersection in the element
 		public override bool PuntoEnArea(Cairo.Point punto)
 		{
-			int punto_x = punto.X;
-			int punto_y = punto.Y;
-
-			return PuntoEnArea(punto_x, punto_y);
+			return PuntoEnArea(punto.X, punto.Y);
 		}
 
 		public override bool PuntoEnArea(int x, int y)
